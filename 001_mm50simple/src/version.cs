@@ -15,6 +15,7 @@ using System.Runtime.InteropServices;
 //参照不可能になります。COM からこのアセンブリ内の型にアクセスする場合は、
 //その型の ComVisible 属性を true に設定してください。
 [assembly: ComVisible(false)]
+[assembly: InternalsVisibleTo("mm50simple.Tests")]
 
 // このプロジェクトが COM に公開される場合、次の GUID が typelib の ID になります
 [assembly: Guid("63e234fa-d3ee-4eae-bf96-48e6939a4a18")]

@@ -10,7 +10,7 @@ namespace mm50Tables
         /// Holds the create scripts for health-guidance tables and views, as constants with
         /// placeholders filled per organisation.
         /// </summary>
-        static class mm40Tables
+        internal static class mm40Tables
         {
             #region 共通
             /// <summary>
