@@ -15,6 +15,8 @@ fi
 dotnet build tests/mm50simple.Tests.csproj -o out/tests
 dotnet build stubs/sqlserver/sqlserver.csproj -o out/sqlserver
 packages=$(dotnet nuget locals global-packages -l | sed 's/^[^:]*: *//')
+# ランナーをテストの隣に置く（Application.StartupPath がテストのフォルダになるように）
+cp "$packages"/xunit.runner.console/2.9.3/tools/net48/* out/tests/
 
 # SQL Server の代替スタブを新しいデータベースファイルで起動し、共通スキーマを流す
 rm -f out/test.db
@@ -29,7 +31,7 @@ done
 
 export MONO_IOMAP=all
 status=0
-xvfb-run -a mono "$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe" \
+xvfb-run -a mono out/tests/xunit.console.exe \
   out/tests/mm50simple.Tests.dll -xml out/tests/result.xml || status=$?
 python3 - <<'PY'
 import xml.etree.ElementTree as ET
