@@ -189,5 +189,25 @@ values (11, '2024-05-01', 2024, 'ヤマダ', '1970-01-01'),
             Assert.Equal(new[] { "体重", "腹囲" }, dt.Rows.Cast<DataRow>().Select(r => (string)r["経年_項目名"]).ToArray());
             Assert.Equal(-1, (int)dt.Rows[0]["経年_表示年"]);
         }
+
+        [Fact]
+        public void 新しい列名のコピー元から健診データと判定結果をコピーする()
+        {
+            var from団体 = 接続.テーブルの無い団体;
+            mm40Database.doSqlExec(@"
+create table [mm40_d002_共通_v] ([健診_健診データ番号] int, [実施年月日] datetime, [年度] int, [昨年度_ｅＧＦＲ] decimal(5,1));
+insert into [mm40_d002_共通_v] values (31, '2025-04-01', 2025, 55.5)");
+            try
+            {
+                mm40Database.doSqlExec(new mmTables健診.mmTable団体_健診データ(1).mmSqlCopyData(from団体));
+                mm40Database.doSqlExec(new mmTables健診.mmTable団体_判定結果(1).mmSqlCopyData(from団体));
+                Assert.Equal(2025, mm40Database.doSqlQueryValue("select [年度] from [mm40_d001_健診データ] where [SYS_健診_dummy] = 31"));
+                Assert.Equal(55.5, mm40Database.doSqlQueryValue("select [昨年度_ｅＧＦＲ] from [mm70_d001_判定結果E] where [判定結果_健診データ番号] = 31"));
+            }
+            finally
+            {
+                mm40Database.doSqlExec("drop table [mm40_d002_共通_v]; delete from [mm70_d001_判定結果E]; delete from [mm40_d001_健診データ]");
+            }
+        }
     }
 }

@@ -371,8 +371,8 @@ create index [IX_{table_name}_2] on [{table_name}] ([個人_被保険者証等�
 
                 var copyCols = lstCopyReNameCols.Where(x => fromCols.Contains(x.fromColName)).ToList();
 
-                String colsToRename = String.Join(",", copyCols.Select(x => x.sqlToCol()).ToArray());
-                String colsFromRename = String.Join(",", copyCols.Select(x => x.sqlFromCol()).ToArray());
+                String colsToRename = String.Concat(copyCols.Select(x => "," + x.sqlToCol()).ToArray());
+                String colsFromRename = String.Concat(copyCols.Select(x => "," + x.sqlFromCol()).ToArray());
 
                 var sql = @"
 -- update [{table_name}] set [SYS_健診_dummy] = null;
@@ -382,8 +382,8 @@ SET IDENTITY_INSERT [{table_name}] ON;
 
 INSERT
 INTO [{table_name}]
-    ({cols}, {colsコピー先}, [健診_健診データ番号], [SYS_健診_dummy])
-select {cols}, {colsコピー元}, [健診_健診データ番号], [健診_健診データ番号] from [{from_table_name}] ;
+    ({cols}{colsコピー先}, [健診_健診データ番号], [SYS_健診_dummy])
+select {cols}{colsコピー元}, [健診_健診データ番号], [健診_健診データ番号] from [{from_table_name}] ;
 
 SET IDENTITY_INSERT [{table_name}] OFF;
 ";
@@ -442,7 +442,7 @@ where
 ";
                 string colsToRename = "";
                 string colsFromRename = "";
-                Dictionary<string, string> diCols = mmGetRenameColumns();
+                Dictionary<string, string> diCols = mmGetRenameColumns(from団体);
                 if (diCols.Count > 0)
                 {
                     colsFromRename = "," + string.Join(",", diCols.Keys.Select(s => diCastColumns.ContainsKey(s) ? diCastColumns[s] : "[" + s + "]").ToArray());
@@ -466,13 +466,14 @@ where
                 return sql;
             }
 
-            private Dictionary<String, String> mmGetRenameColumns()
+            private Dictionary<String, String> mmGetRenameColumns(mm団体 from団体)
             {
                 List<string> columnsFrom団体 = mmUtils.getColumns(tableName);
+                List<string> columnsコピー元 = mmUtils.getColumns(mmGetCopyFromTableInfo(from団体).tableName);
                 columnsFrom団体 = columnsFrom団体.Where(s => !s.StartsWith("SYS_") && !s.Contains("健診データ番号")).ToList();
 
                 Dictionary<string, string> dic = new Dictionary<string, string>();
-                foreach (var kv in diCopyColumns.Where(kv => columnsFrom団体.Contains(kv.Value)))
+                foreach (var kv in diCopyColumns.Where(kv => columnsFrom団体.Contains(kv.Value) && columnsコピー元.Contains(kv.Key)))
                 {
                     dic[kv.Key] = kv.Value;
                 }

@@ -1,7 +1,8 @@
 // SQL Server の代替スタブ：一つの接続ぶんの SQLite セッション。
 // T-SQL のバッチを SQLite で文ごとに実行し、文ごとの結果（列・行・件数）を返す。
 // 書き換えはライブラリと呼び出し側の SQL に要る分だけ：
-//   sysobjects / sysindexes（一時ビュー）、SUSER_SNAME()（関数）、
+//   sysobjects / sysindexes / sys.columns（一時ビュー）、SUSER_SNAME() / OBJECT_ID()（関数）、
+//   SET IDENTITY_INSERT（SQLite は常に id を入れられるので何もしない）、
 //   CREATE PROCEDURE / CREATE FUNCTION（名前だけ記録）、sp_stored_procedures @sp_name = …（記録から答える）。
 using System;
 using System.Collections.Generic;
@@ -37,6 +38,8 @@ namespace sqlserver
         static readonly Regex spStoredProcedures = new Regex(
             @"^\s*(exec(ute)?\s+)?sp_stored_procedures\s+@sp_name\s*=\s*(.+?)\s*;?\s*$",
             RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        static readonly Regex sysColumns = new Regex(@"\bsys\.columns\b", RegexOptions.IgnoreCase);
+        static readonly Regex identityInsert = new Regex(@"\bset\s+identity_insert\s+\S+\s+(on|off)\s*;?", RegexOptions.IgnoreCase);
 
         readonly SqliteConnection cn;
 
@@ -45,12 +48,15 @@ namespace sqlserver
             cn = new SqliteConnection("Data Source=" + path + ";Default Timeout=30;Pooling=False");
             cn.Open();
             cn.CreateFunction("SUSER_SNAME", () => user);
+            cn.CreateFunction("OBJECT_ID", (string name) => name);   // オブジェクトの id はその名前
             Exec("create table if not exists main.[" + procTable + "] (name text primary key, type text)");
             Exec("create temp view if not exists sysobjects as " +
                  "select name, case type when 'table' then 'U' else 'V' end as xtype from main.sqlite_master " +
                  "where type in ('table', 'view') and name not like 'sqlite%' and name <> '" + procTable + "' " +
                  "union all select name, type from main.[" + procTable + "]");
             Exec("create temp view if not exists sysindexes as select name from main.sqlite_master where type = 'index'");
+            Exec("create temp view if not exists sys_columns as select c.name as name, m.name as object_id " +
+                 "from main.sqlite_master m join pragma_table_info(m.name) c where m.type in ('table', 'view')");
         }
 
         void Exec(string sql)
@@ -80,6 +86,7 @@ namespace sqlserver
             {
                 sql = "select name as PROCEDURE_NAME from [" + procTable + "] where name like " + m.Groups[3].Value;
             }
+            sql = identityInsert.Replace(sysColumns.Replace(sql, "sys_columns"), "");
 
             var db = cn.Handle;
             string rest = sql;
