@@ -9,14 +9,14 @@ namespace mm50simple
     public class mmPluginBase
     {
         /// <summary>
-        /// GetCallingAssembly is the assembly whose code reads the property, so an override in
-        /// another assembly reports that assembly's attribute; a missing attribute throws.
+        /// The attributes come from the plug-in's own assembly (the assembly of its class); a
+        /// missing attribute throws.
         /// </summary>
         public virtual string Version
         {
             get
             {
-                var v = Assembly.GetCallingAssembly();
+                var v = GetType().Assembly;
                 AssemblyFileVersionAttribute ver = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(v, typeof(AssemblyFileVersionAttribute));
                 return ver.Version;
 
@@ -27,7 +27,7 @@ namespace mm50simple
         {
             get
             {
-                AssemblyTitleAttribute at = (AssemblyTitleAttribute)Attribute.GetCustomAttribute(Assembly.GetCallingAssembly(), typeof(AssemblyTitleAttribute));
+                AssemblyTitleAttribute at = (AssemblyTitleAttribute)Attribute.GetCustomAttribute(GetType().Assembly, typeof(AssemblyTitleAttribute));
                 return at.Title;
             }
         }
@@ -37,7 +37,7 @@ namespace mm50simple
             get
             {
                 
-                AssemblyDescriptionAttribute ae = (AssemblyDescriptionAttribute)Attribute.GetCustomAttribute(Assembly.GetCallingAssembly(), typeof(AssemblyDescriptionAttribute));
+                AssemblyDescriptionAttribute ae = (AssemblyDescriptionAttribute)Attribute.GetCustomAttribute(GetType().Assembly, typeof(AssemblyDescriptionAttribute));
                 return ae.Description;
             }
         }

@@ -113,17 +113,20 @@ FROM
             p01 = p01.Replace("{table}", sqlStr(tableName));
 
             var dt = mm40Database.doSqlQuery(p01);
-            // Throws if the table has no primary key, since row 0 will not exist.
-            string pk = mm40Database.sqlCString(dt.Rows[0][0]); // constraint_nameだけ使う
+            // A table with no primary key yet returns no rows and has nothing to drop.
+            if (dt.Rows.Count > 0)
+            {
+                string pk = mm40Database.sqlCString(dt.Rows[0][0]); // constraint_nameだけ使う
 
-            string p02 = @"
+                string p02 = @"
 ALTER TABLE {table} DROP CONSTRAINT {key}
 ";
-            // The table name here is used unbracketed and unescaped, unlike the column helpers.
-            p02 = p02.Replace("{table}", tableName).Replace("{key}", pk);
+                // The table name here is used unbracketed and unescaped, unlike the column helpers.
+                p02 = p02.Replace("{table}", tableName).Replace("{key}", pk);
 
-            // The existing key must be dropped first; a table can have only one primary key.
-            mm40Database.doSqlExec(p02);
+                // The existing key must be dropped first; a table can have only one primary key.
+                mm40Database.doSqlExec(p02);
+            }
 
             string p03 = @"
 ALTER TABLE {table} ADD PRIMARY KEY ({colName})
