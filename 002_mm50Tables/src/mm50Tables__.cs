@@ -335,7 +335,7 @@ create index [IX_{table_name}_2] on [{table_name}] ([個人_被保険者証等�
 
             private class mmCopyColumnInfo
             {
-                private string toColName;
+                internal string toColName;
                 private string toDecimalSize;
                 internal string fromColName { get; }
 
@@ -369,7 +369,7 @@ create index [IX_{table_name}_2] on [{table_name}] ([個人_被保険者証等�
                 var columns = mmGetCopyFromTableInfo(from団体);
                 var fromCols = mmUtils.getColumns(columns.tableName);
 
-                var copyCols = lstCopyReNameCols.Where(x => fromCols.Contains(x.fromColName)).ToList();
+                var copyCols = lstCopyReNameCols.Where(x => fromCols.Contains(x.fromColName) && !fromCols.Contains(x.toColName)).ToList();
 
                 String colsToRename = String.Concat(copyCols.Select(x => "," + x.sqlToCol()).ToArray());
                 String colsFromRename = String.Concat(copyCols.Select(x => "," + x.sqlFromCol()).ToArray());
@@ -473,7 +473,7 @@ where
                 columnsFrom団体 = columnsFrom団体.Where(s => !s.StartsWith("SYS_") && !s.Contains("健診データ番号")).ToList();
 
                 Dictionary<string, string> dic = new Dictionary<string, string>();
-                foreach (var kv in diCopyColumns.Where(kv => columnsFrom団体.Contains(kv.Value) && columnsコピー元.Contains(kv.Key)))
+                foreach (var kv in diCopyColumns.Where(kv => columnsFrom団体.Contains(kv.Value) && columnsコピー元.Contains(kv.Key) && !columnsコピー元.Contains(kv.Value)))
                 {
                     dic[kv.Key] = kv.Value;
                 }
