@@ -20,7 +20,7 @@ cp "$packages"/xunit.runner.console/2.9.3/tools/net48/* out/tests/
 
 # SQL Server の代替スタブを新しいデータベースファイルで起動し、共通スキーマを流す
 rm -f out/test.db
-dotnet out/sqlserver/sqlserver.dll out/test.db "${SQLSERVER_PORT:-14330}" 001_mm50simple/sql/schema.sql > out/sqlserver.log 2>&1 &
+dotnet out/sqlserver/sqlserver.dll out/test.db "${SQLSERVER_PORT:-14330}" sql/schema.sql > out/sqlserver.log 2>&1 &
 server=$!
 trap 'kill $server 2>/dev/null || true' EXIT
 for _ in $(seq 1 100); do
