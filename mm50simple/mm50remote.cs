@@ -29,7 +29,7 @@ namespace mm50simple
             try
             {
                 isConnect = false;
-                DataTable dt = mm40Database.doSqlQuery("select SUSER_SNAME ()");
+                mm40Database.doSqlQuery("select SUSER_SNAME ()");
 
                 isConnect = true;
             }

@@ -16,8 +16,7 @@ namespace mm50simple
         {
             get
             {
-                var v = GetType().Assembly;
-                AssemblyFileVersionAttribute ver = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(v, typeof(AssemblyFileVersionAttribute));
+                AssemblyFileVersionAttribute ver = (AssemblyFileVersionAttribute)Attribute.GetCustomAttribute(GetType().Assembly, typeof(AssemblyFileVersionAttribute));
                 return ver.Version;
 
             }

@@ -17,10 +17,7 @@ namespace mm50simple
             sql = sql.Replace("{id}", dn.id.ToString());
             DataTable dt = mm40Database.doSqlQuery(sql);
             string keys = mm40Database.sqlCString(dt.Rows[0][0]).Trim();
-            string[] sp = keys.Split('+');
-
-
-            return sp;
+            return keys.Split('+');
         }
 
         /// <summary>
@@ -115,8 +112,6 @@ namespace mm50simple
         /// </summary>
         public static string sqlWhere個人識別(mm団体 dn,int mmID)
         {
-            string ret = "1=0";
-
             string[] keys = xGet個人識別キー(dn);
             List<string> ls = new List<string>();
             foreach(string s in keys)
@@ -129,9 +124,7 @@ namespace mm50simple
                 ls.Add(sql);
             }
 
-         
-            ret  = string.Join(" and ", ls.ToArray());
-            return ret;
+            return string.Join(" and ", ls.ToArray());
         }
 
 

@@ -49,8 +49,7 @@ namespace mm50simple
         #region 保健指導機関番号、データ突合実施の設定
         public bool is突合実施()
         {
-            bool ret = false;
-            return ret;
+            return false;
         }
         #endregion
 

@@ -15,8 +15,7 @@ namespace mm50simple
 
         public static DataTable get団体一覧()
         {
-            var dt = mm40Database.doSqlQuery("select * from [mm70_団体_v] order by [団体_名称] ");
-            return dt;
+            return mm40Database.doSqlQuery("select * from [mm70_団体_v] order by [団体_名称] ");
         }
 
         /// <summary>
@@ -72,10 +71,7 @@ namespace mm50simple
 
         public static DataTable mm40Get団体一覧()
         {
-            var dt = mm40Database.doSqlQuery("select * from [mm50_団体_v] order by [団体_名称] ");
-
-
-            return dt;
+            return mm40Database.doSqlQuery("select * from [mm50_団体_v] order by [団体_名称] ");
         }
 
         public static bool mm60Exist()

@@ -59,8 +59,7 @@ namespace mm50simple
             {
                 get
                 {
-                    var path = System.Windows.Forms.Application.StartupPath;
-                    return path;
+                    return System.Windows.Forms.Application.StartupPath;
                 }
 
             }

@@ -10,7 +10,7 @@ namespace mm50simple.拡張
         /// </summary>
         public static string FolderPath()
         {
-            string assemblyFile = Assembly.GetCallingAssembly().Location; ;
+            string assemblyFile = Assembly.GetCallingAssembly().Location;
             return Path.GetDirectoryName(assemblyFile);
         }
     }
