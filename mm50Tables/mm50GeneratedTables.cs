@@ -42,14 +42,12 @@ namespace mm50Tables
                 strLen = string.Format("({0})", Length);
             }
             // The column name is bracketed but not escaped.
-            string key = string.Format("[{0}] {1}{2}", Name, strType, strLen);
-            return key;
+            return string.Format("[{0}] {1}{2}", Name, strType, strLen);
         }
 
         internal string sqlName()
         {
-            var ret = string.Format("[{0}]", Name);
-            return ret;
+            return string.Format("[{0}]", Name);
         }
 
         #region 定数_etc
@@ -114,7 +112,7 @@ namespace mm50Tables
                 /// <summary>
                 /// 保健指導
                 /// </summary>
-                public string sql保健指導 { get => string.Format("mm40_d{0:000}_保健指導C", dnID); }
+                public string sql保健指導 { get => mmTables保健指導.mm40Tables.getTableName_保健指導(dnID); }
 
                 public string sql保健指導_保健指導初回分割 { get => mmTables保健指導.mm40Tables.getTableName_保健指導初回分割(dnID); }
 
@@ -175,9 +173,7 @@ namespace mm50Tables
     {
         public static string sqlCreateTable_mm50_m検査項目コード()
         {
-            string ret = "@@@";
-
-            return ret;
+            return "@@@";
         }
     }
 

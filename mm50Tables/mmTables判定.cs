@@ -13,7 +13,7 @@ namespace mm50Tables
 
         internal class mmTable団体_判定_重症化予防 : mmTable判定設定
         {
-            internal new static string getTableName(int dnID)
+            internal static string getTableName(int dnID)
             {
                 // The ID is zero-padded to three digits, so ID 7 gives "mm60_d007_重症化予防"; an ID of
                 // 1000 or more simply gets four digits.
@@ -52,7 +52,7 @@ insert into [{table_name}]
 
         internal class mmTable団体_判定_設定 : mmTable判定設定
         {
-            internal new static string getTableName(int dnID)
+            internal static string getTableName(int dnID)
             {
                 // Same three-digit padding as the other per-organization names, e.g. ID 12 gives
                 // "mm70_d012_判定設定C".
@@ -87,7 +87,7 @@ insert into [{table_name}]
         }
         internal class mmView団体_判定_危険因子判定_基準値 : mmView団体
         {
-            internal new static string getTableName(int dnID)
+            internal static string getTableName(int dnID)
             {
                 return string.Format("mm40_d{0:000}_危険因子判定_基準値_v", dnID);
             }

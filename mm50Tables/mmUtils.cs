@@ -32,9 +32,8 @@ namespace mm50Tables
             string sql = @"select name from sys.columns where [object_id] = OBJECT_id('{table}')";
             sql = sql.Replace("{table}", sqlStr(tableName));
             var dt = mm40Database.doSqlQuery(sql);
-            var diCol = dt.Rows.Cast<DataRow>()
+            return dt.Rows.Cast<DataRow>()
                 .Select(ro => mm40Database.sqlCString(ro[0])).ToList();
-            return diCol;
         }
         internal static bool isExistMM6()
         {
@@ -194,8 +193,7 @@ end
                 // empty inner dictionary produces "case [x]  end", which is invalid SQL.
                 ret.Add(string.Format("case [{0}] {1} end as [{0}_テキスト]", sqlIdent(kv.Key), when));
             }
-            var joined = string.Join("," + Environment.NewLine, ret.ToArray());
-            return joined;
+            return string.Join("," + Environment.NewLine, ret.ToArray());
         }
 
     }
