@@ -620,7 +620,7 @@ end
             /// </summary>
             static internal Dictionary<string, string> sqlCreateTable共通()
             {
-                var t1 = new Dictionary<string, string>()
+                return new Dictionary<string, string>()
                 {
                     { "mm40_optHg_m保健指導レベルD",sql_mm40_optHg_m保健指導レベルD},
                     { "mm40_optHg_m支援形態", sql_mm40_optHg_m支援形態 },
@@ -639,7 +639,6 @@ end
                     { "mm80_optHg_m初回面談実施方法",sql_mm80_optHg_m初回面談実施方法},
                     { "mm80_optHg_m初回未完了理由",sql_mm80_optHg_m初回未完了理由},
                 };
-                return t1;
             }
             static internal string getTableName_保健指導初回分割(int id)
                 => string.Format(tableName_保健指導初回分割, id);
@@ -655,7 +654,7 @@ end
             {
                 // Listed parent-first. 明細C references 保健指導C, while 目標C, 初回分割 and 更新日時 reference
                 // 明細C, so they must be created in this order.
-                var b1 = new Dictionary<string, string>()
+                var diSqlFormat = new Dictionary<string, string>()
                 {
                     { "mm40_d{0:000}_保健指導C", sql_mm40_d000_保健指導C},
                     { "mm40_d{0:000}_保健指導明細C", sql_mm40_d000_保健指導明細C},
@@ -665,13 +664,13 @@ end
                     { "mm40_d{0:000}_保険者", sql_mm40_d000_保険者},
                     { "mm60_d{0:000}_保健指導更新日時", sql_mm60_d000_保健指導更新日時 },
                 };
-                var b2 = new Dictionary<string, string>();
-                foreach (var key in b1.Keys)
+                var output = new Dictionary<string, string>();
+                foreach (var key in diSqlFormat.Keys)
                 {
                     // The key is a template too. For id 7, "mm40_d{0:000}_保健指導C" becomes
                     // "mm40_d007_保健指導C", padded to three digits.
-                    var k1 = string.Format(key, id);
-                    var sql = b1[key];
+                    var tableName = string.Format(key, id);
+                    var sql = diSqlFormat[key];
                     // 保健指導C has a cascading foreign key to this organisation's 健診 data table, so
                     // that table must already exist when these scripts run.
                     sql = sql.Replace("{table_健診}", mmTables健診.mmTable団体_健診データ.getTableName(id))
@@ -680,9 +679,9 @@ end
                     // read as a format item. The named placeholders therefore have to be replaced
                     // first, or Format throws. The replacement names are already formatted, so
                     // they carry no braces.
-                    b2[k1] = string.Format(sql, id);
+                    output[tableName] = string.Format(sql, id);
                 }
-                return b2;
+                return output;
             }
             /// <summary>
             /// Views use only the split-table placeholder. Every other name is reached through
@@ -690,22 +689,22 @@ end
             /// </summary>
             static internal Dictionary<string, string> sqlCreate団体Views(int id)
             {
-                var t1 = new Dictionary<string, string>()
+                var diSqlFormat = new Dictionary<string, string>()
                 {
                     { "mm40_d{0:000}_保健指導健診あり_v", sql_mm40_d000_保健指導健診あり_v },
                     { "mm40_d{0:000}_保健指導一覧_v", sql_mm40_d000_保健指導一覧_v },
                     { "mm40_d{0:000}_初回面接指導機関一覧_v", sql_mm40_d000_初回面接指導機関一覧_v},
                     { "mm40_d{0:000}_保健指導_指導機関_保険者含む_v", sql_mm40_d000_保健指導_指導機関_保険者含む_v },
                 };
-                var b2 = new Dictionary<string, string>();
-                foreach (var key in t1.Keys)
+                var output = new Dictionary<string, string>();
+                foreach (var key in diSqlFormat.Keys)
                 {
-                    var k1 = string.Format(key, id);
-                    var sql = t1[key];
+                    var tableName = string.Format(key, id);
+                    var sql = diSqlFormat[key];
                     sql = sql.Replace("{table_保健指導初回分割}", getTableName_保健指導初回分割(id));
-                    b2[k1] = string.Format(sql, id);
+                    output[tableName] = string.Format(sql, id);
                 }
-                return b2;
+                return output;
             }
             /// <summary>
             /// Returns the shared SQL functions by name. Other scripts may call dbo.mm全角数字, so it
@@ -713,11 +712,10 @@ end
             /// </summary>
             static internal Dictionary<string, string> sqlCreate共通関数()
             {
-                var t1 = new Dictionary<string, string>()
+                return new Dictionary<string, string>()
                 {
                     {"mm全角数字", sql_procedure_mm全角数字},
                 };
-                return t1;
             }
 
             #endregion

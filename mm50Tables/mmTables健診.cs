@@ -326,11 +326,11 @@ create index [IX_{table_name}_2] on [{table_name}] ([個人_被保険者証等�
             // コピー列は共通列名
             private List<mmCopyColumnInfo> lstCopyReNameCols = new List<mmCopyColumnInfo>
             {
-                new mmTable団体_健診データ.mmCopyColumnInfo("ｅＧＦＲ", "腎機能_ｅＧＦＲ", "9999.9"),
-                new mmTable団体_健診データ.mmCopyColumnInfo("尿中アルブミンＣｒ補正値", "尿中アルブミン", "99999.9"),
-                new mmTable団体_健診データ.mmCopyColumnInfo("ｎｏｎ－ＨＤＬコレステロール", "マイ_ｎｏｎ－ＨＤＬコレステロール", ""),
-                new mmTable団体_健診データ.mmCopyColumnInfo("咀嚼", "マイ_咀嚼", ""),
-                new mmTable団体_健診データ.mmCopyColumnInfo("食べ方３_間食", "マイ_食べ方３_間食", ""),
+                new mmCopyColumnInfo("ｅＧＦＲ", "腎機能_ｅＧＦＲ", "9999.9"),
+                new mmCopyColumnInfo("尿中アルブミンＣｒ補正値", "尿中アルブミン", "99999.9"),
+                new mmCopyColumnInfo("ｎｏｎ－ＨＤＬコレステロール", "マイ_ｎｏｎ－ＨＤＬコレステロール", ""),
+                new mmCopyColumnInfo("咀嚼", "マイ_咀嚼", ""),
+                new mmCopyColumnInfo("食べ方３_間食", "マイ_食べ方３_間食", ""),
             };
 
             private class mmCopyColumnInfo
@@ -366,8 +366,8 @@ create index [IX_{table_name}_2] on [{table_name}] ([個人_被保険者証等�
                 List<String> columns健診 = mmGetCopyColumns(from団体);
                 String cols = String.Join(",", columns健診.Select(s => String.Format("[{0}]", s)).ToArray());
 
-                var columns = mmGetCopyFromTableInfo(from団体);
-                var fromCols = mmUtils.getColumns(columns.tableName);
+                var copyFrom = mmGetCopyFromTableInfo(from団体);
+                var fromCols = mmUtils.getColumns(copyFrom.tableName);
 
                 var copyCols = lstCopyReNameCols.Where(x => fromCols.Contains(x.fromColName) && !fromCols.Contains(x.toColName)).ToList();
 
@@ -452,12 +452,12 @@ where
 
                 var colsCopy = columns.Select(s => diCastColumns.ContainsKey(s) ? diCastColumns[s] : "[" + s + "]");
 
-                var columns健診 = mmGetCopyFromTableInfo(from団体);
+                var copyFrom = mmGetCopyFromTableInfo(from団体);
 
                 sql = sql.Replace("{table_name}", tableName)
                     .Replace("{table_健診}", mmTable団体_健診データ.getTableName(mm団体ID))
-                    .Replace("{from_table_name}", columns健診.tableName)
-                    .Replace("{from_col_id}", columns健診.keyColumnName)
+                    .Replace("{from_table_name}", copyFrom.tableName)
+                    .Replace("{from_col_id}", copyFrom.keyColumnName)
                     .Replace("{cols}", String.Join(",", columns.Select(s => "[" + s + "]").ToArray()))
                     .Replace("{cols_from}", String.Join(",", colsCopy.ToArray()))
                     .Replace("{rename_cols_from}", colsFromRename)
@@ -468,12 +468,12 @@ where
 
             private Dictionary<String, String> mmGetRenameColumns(mm団体 from団体)
             {
-                List<string> columnsFrom団体 = mmUtils.getColumns(tableName);
+                List<string> columnsコピー先 = mmUtils.getColumns(tableName);
                 List<string> columnsコピー元 = mmUtils.getColumns(mmGetCopyFromTableInfo(from団体).tableName);
-                columnsFrom団体 = columnsFrom団体.Where(s => !s.StartsWith("SYS_") && !s.Contains("健診データ番号")).ToList();
+                columnsコピー先 = columnsコピー先.Where(s => !s.StartsWith("SYS_") && !s.Contains("健診データ番号")).ToList();
 
                 Dictionary<string, string> dic = new Dictionary<string, string>();
-                foreach (var kv in diCopyColumns.Where(kv => columnsFrom団体.Contains(kv.Value) && columnsコピー元.Contains(kv.Key) && !columnsコピー元.Contains(kv.Value)))
+                foreach (var kv in diCopyColumns.Where(kv => columnsコピー先.Contains(kv.Value) && columnsコピー元.Contains(kv.Key) && !columnsコピー元.Contains(kv.Value)))
                 {
                     dic[kv.Key] = kv.Value;
                 }
@@ -893,8 +893,7 @@ create table [{table_name}]
                     String whenBlock = String.Join(" ", lst.ToArray());
                     dic[kv.Key] = String.Format("case [{0}] {1} end as [{0}_テキスト]", kv.Key, whenBlock);
                 }
-                String whenList = String.Join("," + Environment.NewLine, dic.Values.ToArray());
-                return whenList;
+                return String.Join("," + Environment.NewLine, dic.Values.ToArray());
             }
 
             static List<mmColumn> Columns = new List<mmColumn>
@@ -1087,12 +1086,11 @@ CREATE TABLE [dbo].[{table_name}](
             // コピー元が別
             protected override mmCopyFromTableInfo mmGetCopyFromTableInfo(mm団体 from団体)
             {
-                var copyFrom = new mmCopyFromTableInfo
+                return new mmCopyFromTableInfo
                 {
-                    tableName = String.Format("mm40_d{0:000}_栞A", from団体.id),
+                    tableName = getTableName(from団体.id),
                     keyColumnName = "栞_健診データ番号"
                 };
-                return copyFrom;
             }
         }
 
@@ -1429,9 +1427,7 @@ end";
                     }
                     mm40Database.doSqlExec(sql);
 
-                    var sql_kn2 = join経年table(core_name);
-
-                    return sql_kn2;
+                    return join経年table(core_name);
                 }
 
             }
