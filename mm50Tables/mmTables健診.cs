@@ -388,7 +388,7 @@ select {cols}{colsコピー元}, [健診_健診データ番号], [健診_健診�
 SET IDENTITY_INSERT [{table_name}] OFF;
 ";
                 sql = sql.Replace("{table_name}", tableName)
-                    .Replace("{from_table_name}", from団体.Tables.sql共通)
+                    .Replace("{from_table_name}", copyFrom.tableName)
                     .Replace("{colsコピー先}", colsToRename)
                     .Replace("{colsコピー元}", colsFromRename)
                     .Replace("{cols}", cols);
